@@ -36,6 +36,7 @@ namespace Example
             IKFdRfase kactus = server;
             IAppServer midas = server;
             object[] items = args.Skip(4).ToArray<object>();
+            string text = string.Join(" ", items);
             object ownerData = "", data, Params;
             int count;
             string error;
@@ -57,15 +58,15 @@ namespace Example
                 return result + " RecsOut " + count;
             });
             Run("AS_DataRequest", () => midas.AS_DataRequest("Provider", items));
-            Run("AS_RowRequest", () => midas.AS_RowRequest("Provider", string.Join(" ", args.Skip(4)), 1, ref ownerData));
+            Run("AS_RowRequest", () => midas.AS_RowRequest("Provider", text, 1, ref ownerData));
             Run("AS_ApplyUpdates", () =>
             {
-                object result = midas.AS_ApplyUpdates("Provider", string.Join(" ", args.Skip(4)), 0, out count, ref ownerData);
+                object result = midas.AS_ApplyUpdates("Provider", text, 0, out count, ref ownerData);
                 return Show(result is DBNull ? "DBNull" : result) + " ErrorCount " + count;
             });
             Run("AS_Execute", () =>
             {
-                Params = string.Join(" ", args.Skip(4));
+                Params = text;
                 midas.AS_Execute("Provider", "EXECUTE", ref Params, ref ownerData);
                 return "done";
             });
