@@ -93,8 +93,10 @@ namespace KFdRfaseBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // This replaces the channel reference. Later calls, including retries after a
-            // reconnect, use this new channel.
+            // This replaces the channel reference, aborting the channel it replaces. Later calls,
+            // including retries after a reconnect, use this new channel.
+            if (com != null)
+                ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IAppServerService>(valueA, valueB).Channel;
         }
 
