@@ -64,11 +64,11 @@ namespace KFdRfaseBD
         private object g_data_out;
         private string g_Txterror;
         /// <summary>
-        /// These hold the values from the last Set_Appserver call, so a reconnect builds the
-        /// channel against the same endpoint.
+        /// These hold the server and the service from the last Set_Appserver call, so a reconnect
+        /// builds the channel against the same endpoint.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_server;
+        private string g_service;
 
         public KFdRfase()
         {
@@ -82,7 +82,7 @@ namespace KFdRfaseBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_service);
             // A nonzero result counts as a failed login. The server's error text becomes the
             // COMException message, and the caller never gets to retry.
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) != 0)
@@ -91,8 +91,8 @@ namespace KFdRfaseBD
 
         public void Set_Appserver(string valueA, string valueB)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = valueA;
+            g_service = valueB;
             // This replaces the channel reference, aborting the channel it replaces. Later calls,
             // including retries after a reconnect, use this new channel.
             if (com != null)

@@ -3,14 +3,14 @@ namespace KactusDiscovery
     using System.ServiceModel;
 
     /// <summary>
-    /// Builds the channel to the service named valueB on the server valueA ("host:port"). The
+    /// Builds the channel to the named service on server ("host:port"). The
     /// contract requires a session, so the binding is net.tcp.
     /// </summary>
     public class ServiceWrapper<T> where T : class
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string server, string service)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(), new EndpointAddress("net.tcp://" + server + "/" + service));
             Channel = factory.CreateChannel();
         }
 
