@@ -52,7 +52,7 @@ namespace KFdRfaseBD
         /// example, a timeout produces "System.TimeoutExceptionSu Sesión ha expirado, por favor
         /// ingrese nuevamente".
         /// </summary>
-        string Message = "Su Sesión ha expirado, por favor ingrese nuevamente";
+        string SessionExpiredMessage = "Su Sesión ha expirado, por favor ingrese nuevamente";
 
         // Esto es para que en caso de Eliminacion de la sesión inicie nuevamente la sesion en forma automatica
         private IAppServerService com;
@@ -120,7 +120,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -169,7 +169,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -206,7 +206,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -231,7 +231,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -256,7 +256,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -281,7 +281,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -306,7 +306,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -388,7 +388,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -412,7 +412,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -436,7 +436,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -468,7 +468,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -500,7 +500,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -527,7 +527,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
@@ -561,7 +561,7 @@ namespace KFdRfaseBD
             }
             catch (System.TimeoutException e)
             {
-                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.Message);
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + this.SessionExpiredMessage);
             }
             catch (System.Exception e)
             {
