@@ -343,9 +343,9 @@ namespace KFdRfaseBD
             {
                 if (((System.ServiceModel.IClientChannel)com).State == System.ServiceModel.CommunicationState.Opened)
                     //Si esta abierto el canal es porque la comunicacion con el servidor se perdio
-                    throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                    throw new System.Runtime.InteropServices.COMException(e.Message);
                 
-                throw new System.Runtime.InteropServices.COMException(e.Message); ;
+                throw new System.Runtime.InteropServices.COMException(e.Message);
             }
             catch (System.TimeoutException e)
             {
@@ -478,14 +478,12 @@ namespace KFdRfaseBD
         public int GenerarRMT(object pDataIN)
         {
             object[] param;
-            int res;
             try
             {
                 // A non-array input fails here and is reported through the last catch, together
                 // with the exception's type name.
                 param = (object[])pDataIN;
-                res = com.GenerarRMT(param);
-                return res;
+                return com.GenerarRMT(param);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -495,8 +493,7 @@ namespace KFdRfaseBD
             {
                 InicializaServer();
                 param = (object[])pDataIN;
-                res = com.GenerarRMT(param);
-                return res;
+                return com.GenerarRMT(param);
             }
             catch (System.TimeoutException e)
             {
