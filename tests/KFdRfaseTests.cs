@@ -20,7 +20,7 @@ namespace KFdRfaseBD.Tests
     }
 
     /// <summary>
-    /// Each job of KFdRfase against the stand-in application server hosted in this process.
+    /// Each call of KFdRfase against the stand-in application server hosted in this process.
     /// </summary>
     public class KFdRfaseTests : IClassFixture<ServerFixture>
     {
